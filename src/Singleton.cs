@@ -1,0 +1,53 @@
+using UnityEngine;
+/// <summary>
+/// 继承自MonoBehaviour的单例
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    [Header("Singleton")]
+    [SerializeField]
+    private bool _IsPersistent;
+
+    public static T Instance;
+
+    /// <summary>
+    /// Falls back to a scene search when Awake has not run yet. The result can still be null.
+    /// </summary>
+    public static T InstanceAwake()
+    {
+        // ReferenceEquals skips Unity's overloaded ==, so a destroyed object that is still
+        // assigned counts as set.
+        if(object.ReferenceEquals(Instance,null))
+        {
+            Instance = FindObjectOfType(typeof(T)) as T;      
+        }
+
+        return Instance;
+    }
+
+    protected virtual void Awake()
+    {
+        if (object.ReferenceEquals(Instance, null))
+        {
+            Instance = this as T;
+        }
+        else if (Instance != this as T)
+        {
+            // A second copy destroys its own GameObject and the first instance is kept.
+            GameObject.Destroy(gameObject);
+            return;
+        }
+
+        if (_IsPersistent)
+            DontDestroyOnLoad(Instance);
+    }
+
+    protected virtual void OnDestroy()
+    {
+        // A persistent instance keeps its static reference after destroy.
+        if (!_IsPersistent)
+            Instance = null;
+    }
+
+   
+}
