@@ -120,13 +120,13 @@ public class EnvelopeManager : MonoBehaviour
         mGetEnveInfo mInfo = JsonMapper.ToObject<mGetEnveInfo>(jsonData.ToString());
         if (mInfo != null && mInfo.data != null)
         {
-            // Code 0 means the claim succeeded: store the result, move to the next event and fetch
-            // the recipient list.
+            // Code 0 means the claim succeeded: store the result, fetch this event's recipient list
+            // and move to the next event.
             if (mInfo.data.code == 0)
             {
                 mSelfGetEnve = mInfo.data;
-                AllActivityCount++;
                 RequestmGetEnveInfoList();
+                AllActivityCount++;
             }
             else
             {
@@ -235,7 +235,7 @@ public class EnvelopeManager : MonoBehaviour
         mActivityCount = ActivityStructList.Count;
         if (mActivityCount > 1)
         {
-            // The comparer puts later start times first.
+            // The comparer puts earlier start times first.
             ActivityStructList.Sort(ComPareStructList);
         }
         IsHaveActivity = true;
@@ -323,7 +323,7 @@ public class EnvelopeManager : MonoBehaviour
     public int ComPareStructList(mActivtyStruct itema, mActivtyStruct itemb)
     {
 
-        if (itema.StartTime < itemb.StartTime)
+        if (itema.StartTime > itemb.StartTime)
         {
             return 1;
         }

@@ -5,7 +5,7 @@ using HttpsServer.ServerData;
 using System;
 using GameFramework;
 using System.Collections.Generic;
-using NorlerelJson;
+using AzhaoJson;
 
 /// <summary>
 /// Startup driver that survives scene loads: server time first, then the special dog info, then
@@ -33,6 +33,7 @@ public class Main : MonoBehaviour
         // Each handler removes this registration, so only the first reply is handled.
         NetManager.Instance.AddOneReceiveCallBack(SendMessageType.UserServer_GetSpecialDogInfoSelf, CompleteSuccess, CompleteFailed);
         m_IsHttpOk = true;
+        StartCoroutine(GetServeTime());
 
     }
     private void CompleteFailed(string obj)

@@ -349,7 +349,7 @@ public class SignSevenDayMgr
         UIRoot.Instance.Close(UIType.UISignTip);
         NetManager.Instance.RequestServer.JustUpdateSignCoin();
         OnRefreshView();
-        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess, TaskRewardFailed);
+        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess2, TaskRewardFailed2);
     }
 
     private void CheckGuideState()
@@ -366,7 +366,7 @@ public class SignSevenDayMgr
     {
         UIRoot.Instance.Close(UIType.UISignTip);
         OnRefreshView();
-        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess, TaskRewardFailed);
+        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess2, TaskRewardFailed2);
     }
 
     public void GetReSignReward(string currentDay)
@@ -380,13 +380,13 @@ public class SignSevenDayMgr
     {
         NetManager.Instance.RequestServer.JustUpdateSignCoin();
         OnRefreshView();
-        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess, TaskRewardFailed);
+        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess3, TaskRewardFailed3);
     }
 
     private void TaskRewardFailed3(string msg)
     {
         OnRefreshView();
-        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess, TaskRewardFailed);
+        NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetRewardTaskInfo, TaskRewardSuccess3, TaskRewardFailed3);
     }
 
 

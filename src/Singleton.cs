@@ -44,8 +44,9 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        // A persistent instance keeps its static reference after destroy.
-        if (!_IsPersistent)
+        // A persistent instance keeps its static reference after destroy, and a second copy
+        // destroying itself leaves the first one's.
+        if (!_IsPersistent && Instance == this as T)
             Instance = null;
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 
 
 namespace GameFramework
@@ -136,7 +135,7 @@ namespace GameFramework
         {
             string mPath = string.Empty; 
             string realPath = path.ToLower();
-            WWW msource = new WWW(mPath);
+            WWW msource = new WWW(path);
             yield return msource;
 
             if (msource != null)

@@ -1,0 +1,170 @@
+using GameFramework;
+using PoolEnums;
+using Tools;
+using UnityEngine;
+
+/// <summary>
+/// The board (Singleton in SceneDev): a grid of cells holding pieces, with the free coin and the
+/// red bag that turn up on free cells. While the board is up it runs the timed envelope, the
+/// bonus bird and the online-time rewards each frame.
+/// </summary>
+public class GameManager : Singleton<GameManager>
+{
+    public const int Width = 4;
+    public const int Height = 3;
+    private const string LimitNumFreeCoinKey = "LimitNumFreeCoin";
+    private const string FreeCoinDayKey = "LimitNumFreeCoinDay";
+
+    public NodeComponent[,] Grid = new NodeComponent[Width, Height];
+
+    private void Start()
+    {
+        EnvelopMgr.Instance.Init();
+        FlyCoinMgr.Instance.Init();
+        PullFreeCoin();
+        PullFreeGold();
+    }
+
+    private void Update()
+    {
+        EnvelopMgr.Instance.UpdateEnvelop();
+        FlyCoinMgr.Instance.UpdateCheckBird(Time.deltaTime);
+        SignSevenDayMgr.Instance.OnUpdate(Time.deltaTime);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        SignSevenDayMgr.Instance.OnDestory();
+    }
+
+    public bool IsFreeIndexGrid()
+    {
+        int x, y;
+        return FindFreeCell(out x, out y);
+    }
+
+    private bool FindFreeCell(out int x, out int y)
+    {
+        for (y = 0; y < Height; y++)
+        {
+            for (x = 0; x < Width; x++)
+            {
+                if (!Grid[x, y])
+                    return true;
+            }
+        }
+        x = y = -1;
+        return false;
+    }
+
+    private void Place(NodeComponent node, int x, int y)
+    {
+        node.SetIndex(x, y);
+        node.transform.position = new Vector3(x, y, 0);
+        Grid[x, y] = node;
+    }
+
+    /// <summary>Puts a reward box of the level on the first free cell.</summary>
+    public void SetBoxReward(int level)
+    {
+        int x, y;
+        if (!FindFreeCell(out x, out y))
+            return;
+        NodeComponent box = new GameObject("Box").AddComponent<NodeComponent>();
+        box.Level = level;
+        Place(box, x, y);
+    }
+
+    public void SetNodeInGridFreeCoin(int x, int y, NodeComponent node)
+    {
+        Grid[x, y] = node;
+    }
+
+    public void SetNodeInGridFreeGold(int x, int y, NodeComponent node)
+    {
+        Grid[x, y] = node;
+    }
+
+    /// <summary>A free coin's value, in the unit GetProfit gives.</summary>
+    public double GetValue()
+    {
+        return 100 * PlayerData.LastLevelUnlocked;
+    }
+
+    public int GetProfit()
+    {
+        return 0;
+    }
+
+    public string GetReward()
+    {
+        return Helper.Format(GetValue(), GetProfit());
+    }
+
+    /// <summary>Today's red bags are counted under a key of today's date.</summary>
+    public string GetlimitNumFreeGoldKey()
+    {
+        return "LimitNumFreeGold" + TimeManager.GetServerTime().ToString("yyyyMMdd");
+    }
+
+    /// <summary>Puts the next free coin on a free cell and counts it for today.</summary>
+    public void PullFreeCoin()
+    {
+        int x, y;
+        if (!FindFreeCell(out x, out y))
+            return;
+        Transform pooled = PoolExtension.GetPool(PoolId.FreeCoin);
+        FreeCoinBehaviour coin = pooled ? pooled.GetComponent<FreeCoinBehaviour>() : null;
+        if (!coin)
+        {
+            TextMesh text;
+            coin = NewPiece<FreeCoinBehaviour>("FreeCoin", out text);
+            coin.tm = text;
+        }
+        Place(coin, x, y);
+        coin.SetCoin(GetReward());
+
+        string today = TimeManager.GetServerTime().ToString("yyyyMMdd");
+        if (RrPlayerPrefs.GetString(FreeCoinDayKey, string.Empty) != today)
+        {
+            RrPlayerPrefs.SetString(FreeCoinDayKey, today);
+            RrPlayerPrefs.SetInt(LimitNumFreeCoinKey, 0);
+        }
+        RrPlayerPrefs.SetInt(LimitNumFreeCoinKey, RrPlayerPrefs.GetInt(LimitNumFreeCoinKey, 0) + 1);
+    }
+
+    /// <summary>Puts the next red bag on a free cell and counts it for today.</summary>
+    public void PullFreeGold()
+    {
+        int x, y;
+        if (!FindFreeCell(out x, out y))
+            return;
+        Transform pooled = PoolExtension.GetPool(PoolId.FreeGold);
+        FreeGoldBehaviour gold = pooled ? pooled.GetComponent<FreeGoldBehaviour>() : null;
+        if (!gold)
+        {
+            TextMesh text;
+            gold = NewPiece<FreeGoldBehaviour>("FreeGold", out text);
+            gold.tm = text;
+        }
+        Place(gold, x, y);
+        gold.SetGold("红包");
+        RrPlayerPrefs.SetInt(GetlimitNumFreeGoldKey(), RrPlayerPrefs.GetInt(GetlimitNumFreeGoldKey(), 0) + 1);
+    }
+
+    private static T NewPiece<T>(string name, out TextMesh text) where T : NodeComponent
+    {
+        GameObject piece = new GameObject(name);
+        GameObject label = UIRoot.Child(piece.transform, "Text");
+        label.AddComponent<MeshRenderer>();
+        text = label.AddComponent<TextMesh>();
+        return piece.AddComponent<T>();
+    }
+
+    /// <summary>Where a world position shows in the UI (one camera here, so the same point).</summary>
+    public Vector3 GetUICameraPos(Vector3 position)
+    {
+        return position;
+    }
+}
