@@ -1,3 +1,4 @@
+global using DataDefinition.UI;
 using System;
 using System.Collections;
 using System.IO;
@@ -7,7 +8,6 @@ using GameFramework;
 using TinySDK;
 using UnityEngine;
 using UnityEngine.UI;
-using DataDefinition.UI;
 using Xunit;
 
 // The engine stand-in's state is static: one test at a time.

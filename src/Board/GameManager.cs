@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The board (Singleton in SceneDev): a grid of cells holding pieces, with the free coin and the
 /// red bag that turn up on free cells. While the board is up it runs the timed envelope, the
-/// bonus bird and the online-time rewards each frame.
+/// bonus bird, the online-time rewards and the envelope activity's icon each frame.
 /// </summary>
 public class GameManager : Singleton<GameManager>
 {
@@ -30,6 +30,9 @@ public class GameManager : Singleton<GameManager>
         EnvelopMgr.Instance.UpdateEnvelop();
         FlyCoinMgr.Instance.UpdateCheckBird(Time.deltaTime);
         SignSevenDayMgr.Instance.OnUpdate(Time.deltaTime);
+        EnvelopeManager envelopes = EnvelopeManager.mInstance;
+        if (envelopes != null && envelopes.IsActivity())
+            envelopes.UpdateControlIsShowIcon(Time.deltaTime);
     }
 
     protected override void OnDestroy()

@@ -26,13 +26,6 @@ public class UIMain : MonoBehaviour
         envelopeIcon.SetActive(false);
     }
 
-    private void Update()
-    {
-        EnvelopeManager envelopes = EnvelopeManager.mInstance;
-        if (envelopes != null && envelopes.IsActivity())
-            envelopes.UpdateControlIsShowIcon(Time.deltaTime);
-    }
-
     public void ShowEnv()
     {
         envObj.SetActive(true);
