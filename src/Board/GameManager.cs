@@ -117,15 +117,8 @@ public class GameManager : Singleton<GameManager>
         int x, y;
         if (!FindFreeCell(out x, out y))
             return;
-        Transform pooled = PoolExtension.GetPool(PoolId.FreeCoin);
-        FreeCoinBehaviour coin = pooled ? pooled.GetComponent<FreeCoinBehaviour>() : null;
-        if (!coin)
-        {
-            TextMesh text;
-            coin = NewPiece<FreeCoinBehaviour>("FreeCoin", out text);
-            coin.tm = text;
-        }
-        Place(coin, x, y);
+        FreeCoinBehaviour coin = PutPiece<FreeCoinBehaviour>(PoolId.FreeCoin, x, y);
+        coin.tm = coin.transform.Find("Text").GetComponent<TextMesh>();
         coin.SetCoin(GetReward());
 
         string today = TimeManager.GetServerTime().ToString("yyyyMMdd");
@@ -143,26 +136,26 @@ public class GameManager : Singleton<GameManager>
         int x, y;
         if (!FindFreeCell(out x, out y))
             return;
-        Transform pooled = PoolExtension.GetPool(PoolId.FreeGold);
-        FreeGoldBehaviour gold = pooled ? pooled.GetComponent<FreeGoldBehaviour>() : null;
-        if (!gold)
-        {
-            TextMesh text;
-            gold = NewPiece<FreeGoldBehaviour>("FreeGold", out text);
-            gold.tm = text;
-        }
-        Place(gold, x, y);
+        FreeGoldBehaviour gold = PutPiece<FreeGoldBehaviour>(PoolId.FreeGold, x, y);
+        gold.tm = gold.transform.Find("Text").GetComponent<TextMesh>();
         gold.SetGold("红包");
         RrPlayerPrefs.SetInt(GetlimitNumFreeGoldKey(), RrPlayerPrefs.GetInt(GetlimitNumFreeGoldKey(), 0) + 1);
     }
 
-    private static T NewPiece<T>(string name, out TextMesh text) where T : NodeComponent
+    // A pooled piece of the kind, or a new one with its text label, put on the cell.
+    private T PutPiece<T>(PoolId id, int x, int y) where T : NodeComponent
     {
-        GameObject piece = new GameObject(name);
-        GameObject label = UIRoot.Child(piece.transform, "Text");
-        label.AddComponent<MeshRenderer>();
-        text = label.AddComponent<TextMesh>();
-        return piece.AddComponent<T>();
+        Transform pooled = PoolExtension.GetPool(id);
+        T piece = pooled ? pooled.GetComponent<T>() : null;
+        if (!piece)
+        {
+            piece = new GameObject(id.ToString()).AddComponent<T>();
+            GameObject label = UIRoot.Child(piece.transform, "Text");
+            label.AddComponent<MeshRenderer>();
+            label.AddComponent<TextMesh>();
+        }
+        Place(piece, x, y);
+        return piece;
     }
 
     /// <summary>Where a world position shows in the UI (one camera here, so the same point).</summary>
