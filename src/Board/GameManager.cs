@@ -37,8 +37,10 @@ public class GameManager : Singleton<GameManager>
 
     protected override void OnDestroy()
     {
+        // The board going away saves the online time and marks; a second copy saves nothing.
+        if (Instance == this)
+            SignSevenDayMgr.Instance.OnDestory();
         base.OnDestroy();
-        SignSevenDayMgr.Instance.OnDestory();
     }
 
     public bool IsFreeIndexGrid()
