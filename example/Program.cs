@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    private static int s_Printed;
+    private static int _printed;
 
     public static int Main(string[] args)
     {
@@ -41,7 +41,7 @@ public static class Program
 
     private static void PrintRequests()
     {
-        for (; s_Printed < TinySDKMgr.Requests.Count; s_Printed++)
-            Console.WriteLine(Time.realtimeSinceStartup.ToString("0.0") + "s request: " + TinySDKMgr.Requests[s_Printed]);
+        for (; _printed < TinySDKMgr.Requests.Count; _printed++)
+            Console.WriteLine(Time.realtimeSinceStartup.ToString("0.0") + "s request: " + TinySDKMgr.Requests[_printed]);
     }
 }

@@ -9,21 +9,21 @@ using LitJson;
 /// </summary>
 public static class Localization
 {
-    private static Dictionary<string, string> s_Texts;
-    private static string s_Language = "ch";
+    private static Dictionary<string, string> _texts;
+    private static string _language = "ch";
 
     /// <summary>The key's text, or "" for a key the language does not have.</summary>
     public static string Get(string key)
     {
-        if (s_Texts == null)
+        if (_texts == null)
             Load();
         string text;
-        return key != null && s_Texts.TryGetValue(key, out text) ? text : string.Empty;
+        return key != null && _texts.TryGetValue(key, out text) ? text : string.Empty;
     }
 
     public static void SwitchLanguage(string language)
     {
-        s_Language = language;
+        _language = language;
         Load();
         if (LocalizationManager.OnLocalize != null)
             LocalizationManager.OnLocalize();
@@ -31,7 +31,7 @@ public static class Localization
 
     private static void Load()
     {
-        string path = Path.Combine(AppContext.BaseDirectory, "Localization", s_Language + ".json");
-        s_Texts = JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(path));
+        string path = Path.Combine(AppContext.BaseDirectory, "Localization", _language + ".json");
+        _texts = JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(path));
     }
 }

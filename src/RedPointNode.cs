@@ -44,11 +44,18 @@ public class GameTaskMgr
     /// <summary>Set above 0 while a newly combined dog has not been looked at.</summary>
     public const string NewDogKey = "CombineNewDog";
 
-    private static GameTaskMgr s_Instance;
+    private static GameTaskMgr _instance;
 
     public static GameTaskMgr Instance
     {
-        get { return s_Instance ?? (s_Instance = new GameTaskMgr()); }
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GameTaskMgr();
+            }
+            return _instance;
+        }
     }
 
     public bool RedPointIsShow()

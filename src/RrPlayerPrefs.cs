@@ -5,35 +5,35 @@ using UnityEngine;
 /// </summary>
 public static class RrPlayerPrefs
 {
-    private static string s_UserKey = string.Empty;
+    private static string _userKey = string.Empty;
 
     public static void SetUserKey(string userId)
     {
-        s_UserKey = userId + "_";
+        _userKey = userId + "_";
     }
 
     public static bool HasKey(string key)
     {
-        return PlayerPrefs.HasKey(s_UserKey + key);
+        return PlayerPrefs.HasKey(_userKey + key);
     }
 
     public static int GetInt(string key, int defaultValue = 0)
     {
-        return PlayerPrefs.GetInt(s_UserKey + key, defaultValue);
+        return PlayerPrefs.GetInt(_userKey + key, defaultValue);
     }
 
     public static void SetInt(string key, int value)
     {
-        PlayerPrefs.SetInt(s_UserKey + key, value);
+        PlayerPrefs.SetInt(_userKey + key, value);
     }
 
     public static string GetString(string key, string defaultValue = "")
     {
-        return PlayerPrefs.GetString(s_UserKey + key, defaultValue);
+        return PlayerPrefs.GetString(_userKey + key, defaultValue);
     }
 
     public static void SetString(string key, string value)
     {
-        PlayerPrefs.SetString(s_UserKey + key, value);
+        PlayerPrefs.SetString(_userKey + key, value);
     }
 }

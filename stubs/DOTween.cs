@@ -62,29 +62,29 @@ namespace DG.Tweening
 
     internal class DOTweenComponent : MonoBehaviour
     {
-        private static DOTweenComponent s_Instance;
+        private static DOTweenComponent _instance;
         private readonly List<Tween> m_Tweens = new List<Tween>();
 
         internal static Tweener Add(Tweener tween)
         {
-            if (!s_Instance)
+            if (!_instance)
             {
                 GameObject go = new GameObject("[DOTween]");
                 DontDestroyOnLoad(go);
-                s_Instance = go.AddComponent<DOTweenComponent>();
+                _instance = go.AddComponent<DOTweenComponent>();
             }
-            s_Instance.m_Tweens.Add(tween);
+            _instance.m_Tweens.Add(tween);
             return tween;
         }
 
         internal static int Kill(Component target, bool complete)
         {
-            if (!s_Instance)
+            if (!_instance)
                 return 0;
-            List<Tween> killed = s_Instance.m_Tweens.FindAll(t => t.target == target.transform);
+            List<Tween> killed = _instance.m_Tweens.FindAll(t => t.target == target.transform);
             foreach (Tween t in killed)
             {
-                s_Instance.m_Tweens.Remove(t);
+                _instance.m_Tweens.Remove(t);
                 if (complete)
                 {
                     t.Apply(1);

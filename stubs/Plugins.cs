@@ -20,12 +20,16 @@ namespace LuaFramework
 {
     public class LuaHelper
     {
-        private static LuaHelper s_Instance;
+        private static LuaHelper _instance;
         private readonly Dictionary<string, Action> m_Functions = new Dictionary<string, Action>();
 
         public static LuaHelper GetInstance()
         {
-            return s_Instance ?? (s_Instance = new LuaHelper());
+            if (_instance == null)
+            {
+                _instance = new LuaHelper();
+            }
+            return _instance;
         }
 
         /// <summary>Host side: what a Lua function does when the game calls it.</summary>
@@ -46,14 +50,21 @@ namespace SdkTools
 {
     public class ReporterManager
     {
-        private static ReporterManager s_Instance;
+        private static ReporterManager _instance;
 
         /// <summary>Each event as (name, first value, second value).</summary>
         public readonly List<string[]> Events = new List<string[]>();
 
         public static ReporterManager Instance
         {
-            get { return s_Instance ?? (s_Instance = new ReporterManager()); }
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new ReporterManager();
+                }
+                return _instance;
+            }
         }
 
         public void TrackEvent(string eventName, string value1, string value2)

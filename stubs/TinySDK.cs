@@ -63,7 +63,7 @@ namespace TinySDK
 
     public static class TinySDKMgr
     {
-        private static readonly Dictionary<string, string[]> s_Replies = new Dictionary<string, string[]>();
+        private static readonly Dictionary<string, string[]> _replies = new Dictionary<string, string[]>();
 
         /// <summary>Every request so far, in order.</summary>
         public static readonly List<SdkRequest> Requests = new List<SdkRequest>();
@@ -77,17 +77,17 @@ namespace TinySDK
         /// <summary>Host side: the reply (code, json) to each later request of that method or path.</summary>
         public static void SetReply(string request, string json, string code = "0")
         {
-            s_Replies[request] = new[] { code, json };
+            _replies[request] = new[] { code, json };
         }
 
         public static void RemoveReply(string request)
         {
-            s_Replies.Remove(request);
+            _replies.Remove(request);
         }
 
         public static void Reset()
         {
-            s_Replies.Clear();
+            _replies.Clear();
             Requests.Clear();
             SignedInUser = null;
             AdWatched = false;
@@ -98,7 +98,7 @@ namespace TinySDK
         internal static void Receive(SdkRequest request)
         {
             Requests.Add(request);
-            if (request.ReplyId != null && s_Replies.TryGetValue(request.Name, out string[] reply))
+            if (request.ReplyId != null && _replies.TryGetValue(request.Name, out string[] reply))
                 NetManager.Instance.OnHttpReceive(request.ReplyId + ";" + reply[0] + ";" + reply[1]);
         }
 

@@ -37,9 +37,9 @@ public abstract class GameTest
                     field.SetValue(null, null);
             }
         }
-        typeof(RrPlayerPrefs).GetField("s_UserKey", Statics).SetValue(null, string.Empty);
+        typeof(RrPlayerPrefs).GetField("_userKey", Statics).SetValue(null, string.Empty);
         typeof(SignSevenDayMgr).GetField("m_SignInTaskId", Statics).SetValue(null, -1);
-        ((IDictionary)typeof(MsgDispatcher).GetField("s_Listeners", Statics).GetValue(null)).Clear();
+        ((IDictionary)typeof(MsgDispatcher).GetField("_listeners", Statics).GetValue(null)).Clear();
         PlayerData.LastLevelUnlocked = 1;
         PlayerData.Coins = 0;
         PlayerData.CoinUnit = 0;

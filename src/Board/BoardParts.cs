@@ -129,11 +129,18 @@ namespace AssetFrame
     /// <summary>Loads sprites through Resources.</summary>
     public class ResManager
     {
-        private static ResManager s_Instance;
+        private static ResManager _instance;
 
         public static ResManager Instance
         {
-            get { return s_Instance ?? (s_Instance = new ResManager()); }
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new ResManager();
+                }
+                return _instance;
+            }
         }
 
         public Sprite LoadAsset(string path)
@@ -150,13 +157,20 @@ namespace AssetFrame
     /// <summary>Game settings. SwitchUpLoad is the review-period switch: off unless set.</summary>
     public class FileHelper
     {
-        private static FileHelper s_Instance;
+        private static FileHelper _instance;
 
         public bool SwitchUpLoad;
 
         public static FileHelper Instance
         {
-            get { return s_Instance ?? (s_Instance = new FileHelper()); }
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new FileHelper();
+                }
+                return _instance;
+            }
         }
 
         public bool IsSwitchUpLoad()

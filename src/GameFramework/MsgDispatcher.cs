@@ -9,23 +9,23 @@ namespace GameFramework
     /// </summary>
     public static class MsgDispatcher
     {
-        private static readonly Dictionary<string, MsgHandler> s_Listeners = new Dictionary<string, MsgHandler>();
+        private static readonly Dictionary<string, MsgHandler> _listeners = new Dictionary<string, MsgHandler>();
 
         public static void AddEventListener(string name, MsgHandler handler)
         {
-            s_Listeners.TryGetValue(name, out MsgHandler listeners);
-            s_Listeners[name] = listeners + handler;
+            _listeners.TryGetValue(name, out MsgHandler listeners);
+            _listeners[name] = listeners + handler;
         }
 
         public static void RemoveEventListener(string name, MsgHandler handler)
         {
-            if (s_Listeners.TryGetValue(name, out MsgHandler listeners))
-                s_Listeners[name] = listeners - handler;
+            if (_listeners.TryGetValue(name, out MsgHandler listeners))
+                _listeners[name] = listeners - handler;
         }
 
         public static void SendMessage(string name, params object[] args)
         {
-            if (s_Listeners.TryGetValue(name, out MsgHandler listeners) && listeners != null)
+            if (_listeners.TryGetValue(name, out MsgHandler listeners) && listeners != null)
                 listeners(args);
         }
     }

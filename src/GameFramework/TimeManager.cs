@@ -13,20 +13,20 @@ namespace GameFramework
         public delegate void CompleteHandler(int id);
 
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1);
-        private static double s_RequestTime;
-        private static float s_SetAt;
-        private static int s_NextId;
-        private static Countdowns s_Countdowns;
+        private static double _requestTime;
+        private static float _setAt;
+        private static int _nextId;
+        private static Countdowns _countdowns;
 
         public static void SetRequestTime(double milliseconds)
         {
-            s_RequestTime = milliseconds;
-            s_SetAt = Time.realtimeSinceStartup;
+            _requestTime = milliseconds;
+            _setAt = Time.realtimeSinceStartup;
         }
 
         public static double GetRequestTime()
         {
-            return s_RequestTime + (Time.realtimeSinceStartup - s_SetAt) * 1000d;
+            return _requestTime + (Time.realtimeSinceStartup - _setAt) * 1000d;
         }
 
         public static DateTime GetServerTime()
@@ -46,21 +46,21 @@ namespace GameFramework
         /// </summary>
         public static int SetCountDown(float seconds, CompleteHandler complete, Action<float> onTick)
         {
-            if (!s_Countdowns)
+            if (!_countdowns)
             {
                 GameObject go = new GameObject("[TimeManager]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
-                s_Countdowns = go.AddComponent<Countdowns>();
+                _countdowns = go.AddComponent<Countdowns>();
             }
-            int id = ++s_NextId;
-            s_Countdowns.items[id] = new Countdown { end = Time.realtimeSinceStartup + seconds, complete = complete, onTick = onTick };
+            int id = ++_nextId;
+            _countdowns.items[id] = new Countdown { end = Time.realtimeSinceStartup + seconds, complete = complete, onTick = onTick };
             return id;
         }
 
         public static void RemoveTime(int id)
         {
-            if (s_Countdowns)
-                s_Countdowns.items.Remove(id);
+            if (_countdowns)
+                _countdowns.items.Remove(id);
         }
 
         private class Countdown

@@ -90,7 +90,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
 /// <summary>The new-player guide: whether one shows, and which guide and step.</summary>
 public class GuideManager
 {
-    private static GuideManager s_Instance;
+    private static GuideManager _instance;
 
     public bool IsGuide;
     public int GuideId;
@@ -98,7 +98,14 @@ public class GuideManager
 
     public static GuideManager Instance
     {
-        get { return s_Instance ?? (s_Instance = new GuideManager()); }
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GuideManager();
+            }
+            return _instance;
+        }
     }
 
     public void OpenGuideUI(int guide, int step)

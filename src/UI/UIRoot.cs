@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class UIRoot : MonoBehaviour
 {
-    private static UIRoot s_Instance;
+    private static UIRoot _instance;
 
     // Screens with a script of their own; any other type opens as a plain UIScreen.
     private static readonly Dictionary<UIType, Type> Scripts = new Dictionary<UIType, Type>
@@ -29,19 +29,19 @@ public class UIRoot : MonoBehaviour
     {
         get
         {
-            if (!s_Instance)
+            if (!_instance)
             {
                 GameObject go = new GameObject("UIRoot");
                 DontDestroyOnLoad(go);
                 go.AddComponent<UIRoot>();
             }
-            return s_Instance;
+            return _instance;
         }
     }
 
     private void Awake()
     {
-        s_Instance = this;
+        _instance = this;
         gameObject.AddComponent<UICurrencyCollect>();
         uiMain = Child<UIMain>(transform, "UIMain");
     }

@@ -65,7 +65,9 @@ namespace UnityEngine
         /// <summary>Marks the root of the object's hierarchy to survive SceneManager.LoadScene.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            GameObject go = target as GameObject;
+            if (go == null && target is Component c)
+                go = c.gameObject;
             if (!go)
                 return;
             while (go.transform.parent != null)

@@ -17,13 +17,13 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        private static Scene s_Active;
+        private static Scene _active;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene()
         {
-            return s_Active;
+            return _active;
         }
 
         public static void LoadScene(string sceneName)
@@ -33,13 +33,13 @@ namespace UnityEngine.SceneManagement
                 if (go.transform.parent == null && !go.keepOnLoad)
                     Object.Destroy(go);
             }
-            s_Active = new Scene { name = sceneName };
-            sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
+            _active = new Scene { name = sceneName };
+            sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
         }
 
         internal static void Reset()
         {
-            s_Active = new Scene();
+            _active = new Scene();
             sceneLoaded = null;
         }
     }

@@ -98,12 +98,12 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random s_Random = new System.Random();
+        private static readonly System.Random _random = new System.Random();
 
         /// <summary>An int from min up to, not including, max.</summary>
         public static int Range(int min, int max)
         {
-            return max <= min ? min : s_Random.Next(min, max);
+            return max <= min ? min : _random.Next(min, max);
         }
     }
 
@@ -150,46 +150,46 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        private static readonly string[] s_BuiltIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        private static readonly string[] _builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 
         public static int NameToLayer(string layerName)
         {
-            return Array.IndexOf(s_BuiltIn, layerName);
+            return Array.IndexOf(_builtIn, layerName);
         }
     }
 
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         public static bool HasKey(string key)
         {
-            return s_Values.ContainsKey(key);
+            return _values.ContainsKey(key);
         }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
-            return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+            return _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
-            s_Values[key] = value;
+            _values[key] = value;
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+            return _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
         public static void SetString(string key, string value)
         {
-            s_Values[key] = value;
+            _values[key] = value;
         }
 
         public static void DeleteAll()
         {
-            s_Values.Clear();
+            _values.Clear();
         }
     }
 
