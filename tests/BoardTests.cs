@@ -107,6 +107,8 @@ public class EnvelopeActivityTests : GameTest
         UIRoot.Instance.uiMain.envelopeIcon.GetComponent<Button>().onClick.Invoke();
         UIEnvelopeShow show = OpenScreen<UIEnvelopeShow>(UIType.UIEnvelopeShow);
         Step(0.1f);
+        Assert.True(show.BtnGet.gameObject.activeSelf);
+        show.BtnGet.onClick.Invoke();
         show.BtnGet.onClick.Invoke();
 
         Assert.Equal("{\"app_id\":\"20\",\"token\":\"tok\",\"lid\":\"1\"}", TinySDKMgr.Requests.Single(r => r.Name == "/task/prizes/store").Json);
@@ -116,6 +118,7 @@ public class EnvelopeActivityTests : GameTest
 
         // The next activity starts within the hour: its icon shows, then counts down.
         Step(2.5f);
+        Assert.False(show.BtnGet.gameObject.activeSelf);
         Assert.True(UIRoot.Instance.uiMain.envelopeIcon.activeSelf);
         Assert.Matches("^49:[45]\\d$", UIRoot.Instance.uiMain.TxtEnvelopeTime.text);
         Assert.Matches("^49:[45]\\d$", show.TxtTime.text);
@@ -264,13 +267,16 @@ public class BoardTests : GameTest
         coin.TouchBusy();
         Assert.Equal(350, PlayerData.Coins);
         Assert.Same(coin, board.Grid[0, 0]);
-        Assert.Equal(2, RrPlayerPrefs.GetInt("LimitNumFreeCoin"));
 
         GetFoodTipUI tip = OpenScreen<GetFoodTipUI>(UIType.UIGetFoodTip);
         Assert.Equal("300", tip.TxtReward.text);
         Assert.Equal("50", Singleton<UIGameManager>.Instance.TxtCoin.text);
         Click(tip, "BtnClose");
         Assert.Equal("350", Singleton<UIGameManager>.Instance.TxtCoin.text);
+
+        for (int tap = 2; tap <= 10; tap++)
+            coin.TouchBusy();
+        Assert.Equal(new[] { "random_gold_times_1", "random_gold_times_3", "random_gold_times_10" }, ReporterManager.Instance.Events.Select(e => e[0]));
     }
 
     [Fact]

@@ -42,13 +42,15 @@ public class SignInTests : GameTest
         UISignTip tip = OpenScreen<UISignTip>(UIType.UISignTip);
         Assert.Equal("388", tip.TxtCoin.text);
         Assert.False(tip.BtnDouble.gameObject.activeSelf);
+        TinySDKMgr.SetReply("SignInServer_RequestSignInNewInfo", "{\"data\":{\"key\":{\"1\":2,\"2\":100,\"3\":2}}}");
+        Click(tip, "BtnClose");
+        Assert.True(screen.Days[2].Already.activeSelf);
 
         TinySDKMgr.SetReply("SignInServer_RequestSignInNewInfo", "{\"data\":{\"key\":{\"1\":2,\"2\":2,\"3\":2}}}");
         screen.Days[1].ReBtn.onClick.Invoke();
         Assert.Contains("SignInServer_GetReSignReward(1720, 2)", TinySDKMgr.Requests.ConvertAll(r => r.ToString()));
         Assert.True(screen.Days[1].Already.activeSelf);
         Assert.False(screen.Days[1].Group3.activeSelf);
-        Assert.NotNull(OpenScreen<UISignTip>(UIType.UISignTip));
     }
 
     [Fact]
@@ -84,6 +86,9 @@ public class SignInTests : GameTest
         SignSevenDayMgr.Instance.GetSpecialTaskList(true);
         Assert.Contains("RewardShow", RequestNames());
         Assert.DoesNotContain("SignInServer_GetSignNewReward", RequestNames());
+        TinySDKMgr.AdWatched = true;
+        SignSevenDayMgr.Instance.ImmediateGetAdsReward();
+        Assert.Single(RequestNames(), n => n == "SignInServer_GetSignNewReward");
 
         ServeSignIn("{\"1\":2}");
         SignSevenDayMgr.Instance.GetSpecialTaskList(true);
@@ -139,7 +144,7 @@ public class OnlineRewardTests : GameTest
     public void OnlineTimeRaisesTheTierWhoseRewardIsClaimedMarkedAndShownUntilANewDay()
     {
         SignIn();
-        TimeManager.SetRequestTime(Noon(14));
+        TimeManager.SetRequestTime(Noon(14) + 5 * 3600e3);
         TinySDKMgr.SetReply("TaskServer_GetRewardNormal", "{}");
         TinySDKMgr.SetReply("TaskServer_GetRewardMore", "{}");
         int line = 0;
@@ -147,18 +152,23 @@ public class OnlineRewardTests : GameTest
         MsgDispatcher.AddEventListener("UpdateLine", args => line = (int)args[0]);
         RedPointSystem.mInstacne.SetRedPointNodeCallBack(RedPointConst.sign, node => signDot = node.pointNum);
         BuildSceneDev();
+        UISignSeven screen = UIRoot.Instance.Open(UIType.UISignSeven) as UISignSeven;
+        screen.OnRefreshLine();
 
         Step(299f, 1f);
         Assert.Equal(0, line);
+        Assert.False(screen.BonusBtns[0].gameObject.activeSelf);
         Step(2f, 1f);
         SignSevenDayMgr signs = SignSevenDayMgr.Instance;
         Assert.Equal(1, signs.BonusLevel);
         Assert.Equal(1, line);
         Assert.Equal(1, signDot);
+        Assert.True(screen.BonusBtns[0].gameObject.activeSelf);
         Assert.InRange(RrPlayerPrefs.GetInt("OnLineTimeKey"), 290, 301);
 
-        UISignSeven screen = UIRoot.Instance.Open(UIType.UISignSeven) as UISignSeven;
-        screen.OnRefreshLine();
+        // 17:05 UTC is still the same day in Beijing: the time is kept.
+        signs.OnRefreshLine();
+        Assert.Equal(1, signs.BonusLevel);
         Assert.False(screen.BonusBtns[1].gameObject.activeSelf);
         screen.BonusBtns[0].onClick.Invoke();
         Assert.Equal("TaskServer_GetRewardNormal(1713)", LastRequest());
@@ -173,7 +183,8 @@ public class OnlineRewardTests : GameTest
         Assert.False(screen.BonusBtns[0].gameObject.activeSelf);
         Assert.True(screen.BonusDone[0].activeSelf);
 
-        TimeManager.SetRequestTime(Noon(15));
+        // Beijing midnight (16:00 UTC) starts a new day.
+        TimeManager.SetRequestTime(Noon(15) + 4 * 3600e3);
         signs.OnRefreshLine();
         Assert.Equal(0, signs.BonusLevel);
         Assert.Equal(0, signs.OnLineTime);

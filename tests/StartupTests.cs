@@ -67,7 +67,7 @@ public class StartupTests : GameTest
         Step(1.5f);
 
         Assert.Contains("UserServer_GetSpecialDogInfoSelf", RequestNames());
-        Assert.InRange(TimeManager.GetServerTime(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+        Assert.InRange(TimeManager.GetServerTime(), DateTime.UtcNow.AddHours(8).AddMinutes(-1), DateTime.UtcNow.AddHours(8).AddMinutes(1));
         Assert.Equal("SceneDev", SceneManager.GetActiveScene().name);
     }
 

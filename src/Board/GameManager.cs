@@ -21,7 +21,7 @@ public class GameManager : Singleton<GameManager>
     {
         EnvelopMgr.Instance.Init();
         FlyCoinMgr.Instance.Init();
-        PullFreeCoin();
+        PullFreeCoin(false);
         PullFreeGold();
     }
 
@@ -113,8 +113,11 @@ public class GameManager : Singleton<GameManager>
         return "LimitNumFreeGold" + TimeManager.GetServerTime().ToString("yyyyMMdd");
     }
 
-    /// <summary>Puts the next free coin on a free cell and counts it for today.</summary>
-    public void PullFreeCoin()
+    /// <summary>
+    /// Puts the next free coin on a free cell and counts it for today, unless it is the one the
+    /// board starts with.
+    /// </summary>
+    public void PullFreeCoin(bool count = true)
     {
         int x, y;
         if (!FindFreeCell(out x, out y))
@@ -122,6 +125,8 @@ public class GameManager : Singleton<GameManager>
         FreeCoinBehaviour coin = PutPiece<FreeCoinBehaviour>(PoolId.FreeCoin, x, y);
         coin.tm = coin.transform.Find("Text").GetComponent<TextMesh>();
         coin.SetCoin(GetReward());
+        if (!count)
+            return;
 
         string today = TimeManager.GetServerTime().ToString("yyyyMMdd");
         if (RrPlayerPrefs.GetString(FreeCoinDayKey, string.Empty) != today)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace GameFramework
@@ -5,7 +6,8 @@ namespace GameFramework
     public delegate void MsgHandler(params object[] args);
 
     /// <summary>
-    /// Named game messages: SendMessage calls, in order, the listeners added under that name.
+    /// Named game messages: SendMessage calls, in order, the listeners added under that name. A
+    /// handler added again under the same name stays one listener.
     /// </summary>
     public static class MsgDispatcher
     {
@@ -14,6 +16,8 @@ namespace GameFramework
         public static void AddEventListener(string name, MsgHandler handler)
         {
             _listeners.TryGetValue(name, out MsgHandler listeners);
+            if (listeners != null && Array.IndexOf(listeners.GetInvocationList(), handler) >= 0)
+                return;
             _listeners[name] = listeners + handler;
         }
 

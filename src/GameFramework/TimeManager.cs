@@ -29,9 +29,10 @@ namespace GameFramework
             return _requestTime + (Time.realtimeSinceStartup - _setAt) * 1000d;
         }
 
+        /// <summary>The server time in Beijing time (UTC+8), as TimeUtil reads stamps.</summary>
         public static DateTime GetServerTime()
         {
-            return Epoch.AddMilliseconds(GetRequestTime());
+            return Epoch.AddHours(8).AddMilliseconds(GetRequestTime());
         }
 
         /// <summary>The local clock.</summary>

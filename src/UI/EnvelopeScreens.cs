@@ -34,8 +34,8 @@ public class UIEnvelopTip : MonoBehaviour
 }
 
 /// <summary>
-/// The envelope activity: the countdown to the next one, the claim button while one runs, and
-/// what the player and the others got.
+/// The envelope activity: the countdown to the next one, the claim button while one runs (checked
+/// every frame, so an answered claim hides it), and what the player and the others got.
 /// </summary>
 public class UIEnvelopeShow : MonoBehaviour
 {
@@ -50,12 +50,18 @@ public class UIEnvelopeShow : MonoBehaviour
         TxtMyCoin = UIRoot.Child<Text>(transform, "TxtMyCoin");
         TxtList = UIRoot.Child<Text>(transform, "TxtList");
         BtnGet = UIRoot.Child<Button>(transform, "BtnGet");
-        BtnGet.onClick.AddListener(() => EnvelopeManager.mInstance.RequestmEnveItemInfoList());
+        BtnGet.onClick.AddListener(OnClickGet);
     }
 
-    private void Start()
+    private void Update()
     {
         JustUIFrefresh();
+    }
+
+    private void OnClickGet()
+    {
+        if (EnvelopeManager.mInstance.IsReallyCanClick() == 0)
+            EnvelopeManager.mInstance.RequestmEnveItemInfoList();
     }
 
     public void RefreshTextUI(double min, double sec)

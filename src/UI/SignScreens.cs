@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameFramework;
 using HttpsServer.ServerData;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,6 +44,17 @@ public class UISignSeven : MonoBehaviour
             BonusBtns[i].onClick.AddListener(() => OnClickBonus(tier));
             BonusDone[i] = UIRoot.Child(transform, "BonusDone" + tier);
         }
+        MsgDispatcher.AddEventListener("UpdateLine", OnUpdateLine);
+    }
+
+    private void OnDestroy()
+    {
+        MsgDispatcher.RemoveEventListener("UpdateLine", OnUpdateLine);
+    }
+
+    private void OnUpdateLine(params object[] args)
+    {
+        OnRefreshLine();
     }
 
     public void Init(SignInNewServerInfo info, Dictionary<int, TaskStatusData> statusDic, Dictionary<int, int> coins, int taskId)
@@ -101,7 +113,8 @@ public class UISignSeven : MonoBehaviour
 }
 
 /// <summary>
-/// The coins a sign-in or online reward gave; an online reward can then be claimed double.
+/// The coins a sign-in or online reward gave; an online reward can then be claimed double. Closing
+/// a sign-in tip refreshes the sign-in screen.
 /// </summary>
 public class UISignTip : MonoBehaviour
 {
@@ -113,19 +126,28 @@ public class UISignTip : MonoBehaviour
 
     public Text TxtCoin;
     public Button BtnDouble;
+    private TipType m_Type;
 
     private void Awake()
     {
         TxtCoin = UIRoot.Child<Text>(transform, "TxtCoin");
         BtnDouble = UIRoot.Child<Button>(transform, "BtnDouble");
         BtnDouble.onClick.AddListener(OnClickDouble);
-        UIRoot.Child<Button>(transform, "BtnClose").onClick.AddListener(() => UIRoot.Instance.Close(UIType.UISignTip));
+        UIRoot.Child<Button>(transform, "BtnClose").onClick.AddListener(OnClickClose);
     }
 
     public void Init(string coins, TipType type)
     {
         TxtCoin.text = coins;
         BtnDouble.gameObject.SetActive(type == TipType.OnLine);
+        m_Type = type;
+    }
+
+    private void OnClickClose()
+    {
+        UIRoot.Instance.Close(UIType.UISignTip);
+        if (m_Type == TipType.Sign)
+            SignSevenDayMgr.Instance.OnRefreshView();
     }
 
     private void OnClickDouble()
