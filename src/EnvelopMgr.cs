@@ -84,7 +84,7 @@ public class EnvelopMgr
 
         if (!RrPlayerPrefs.HasKey(newDayEnvelopKey))
         {
-            RrPlayerPrefs.SetString(newDayEnvelopKey, TimeManager.GetServerTime().Day.ToString());
+            RrPlayerPrefs.SetString(newDayEnvelopKey, TimeManager.GetServerTime().ToString("yyyyMMdd"));
         }
     }
 
@@ -153,13 +153,12 @@ public class EnvelopMgr
 
     public bool IsShowEnveBtn()
     {
-        // The stored value is only the day of the month, so any change of day resets today's count
-        // to zero.
+        // The stored value is the date, so any change of day resets today's count to zero.
         if (RrPlayerPrefs.GetString(newDayEnvelopKey, string.Empty) !=
-            TimeManager.GetServerTime().Day.ToString())
+            TimeManager.GetServerTime().ToString("yyyyMMdd"))
         {
             RrPlayerPrefs.SetInt(limitNumEnvelopKey, 0);
-            RrPlayerPrefs.SetString(newDayEnvelopKey, TimeManager.GetServerTime().Day.ToString());
+            RrPlayerPrefs.SetString(newDayEnvelopKey, TimeManager.GetServerTime().ToString("yyyyMMdd"));
         }
         
         // While isShowADBtn is true, this stays false.

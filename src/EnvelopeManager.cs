@@ -327,6 +327,7 @@ public class EnvelopeManager : MonoBehaviour
         {
             return 1;
         }
+        else if (itema.StartTime == itemb.StartTime) return 0;
         else return -1;
     }
 

@@ -63,9 +63,8 @@ public class FlyCoinMgr
 
         if (!RrPlayerPrefs.HasKey(newDayBirdKey))
         {
-            // Only the day of the month is stored, so a new day is detected by that number
-            // changing.
-            RrPlayerPrefs.SetString(newDayBirdKey, DateTime.Now.Day.ToString());
+            // The date is stored, so a new day is detected by it changing.
+            RrPlayerPrefs.SetString(newDayBirdKey, DateTime.Now.ToString("yyyyMMdd"));
         }
 
         LoadCacheReward();
@@ -243,10 +242,10 @@ public class FlyCoinMgr
     private void ShowBird()
     {
         //新的一天来了
-        if (RrPlayerPrefs.GetString(newDayBirdKey, string.Empty) != DateTime.Now.Day.ToString())
+        if (RrPlayerPrefs.GetString(newDayBirdKey, string.Empty) != DateTime.Now.ToString("yyyyMMdd"))
         {
             RrPlayerPrefs.SetInt(limitNumBirdKey, 0);
-            RrPlayerPrefs.SetString(newDayBirdKey, DateTime.Now.Day.ToString());
+            RrPlayerPrefs.SetString(newDayBirdKey, DateTime.Now.ToString("yyyyMMdd"));
         }
 
         if (IsShowBird())

@@ -55,9 +55,9 @@ public class LocalizationText : Text
     {
         get
         {
-            // In play mode every read re-fetches the translation of KeyString, replacing whatever
-            // was assigned.
-            if (IsOpenLocalize && Application.isPlaying)
+            // In play mode a label with no text yet reads the translation of KeyString; assigned
+            // text is kept.
+            if (IsOpenLocalize && Application.isPlaying && String.IsNullOrEmpty(m_Text))
             {
                 m_Text = Localization.Get(KeyString);
                 return m_Text;

@@ -226,14 +226,15 @@ public class NetManager
     void DispatcherMsg(string msg, ref string serverNum, ref string errorCode, ref string jsonData)
     {
         // A reply looks like id;code;json. For "12;0;{"a":1}" the match is "12;0;", which gives
-        // serverNum "12", errorCode "0" and jsonData {"a":1}.
+        // serverNum "12", errorCode "0" and jsonData {"a":1}. Only that match is cut, and without
+        // one serverNum stays null, so the reply is logged and dropped.
         string  firstMatchString    = StringTools.GetFirstMatch(msg, "[\\s0-9_]+[;]+[\\s0-9_]+[;]");
 
-        string fixString            = msg.Replace(firstMatchString, string.Empty);
+        string fixString            = msg.Remove(msg.IndexOf(firstMatchString, StringComparison.Ordinal), firstMatchString.Length);
 
         string[] msgAry             = firstMatchString.Split(';');
 
-        if (msgAry != null && msgAry.Length > 0)
+        if (msgAry != null && msgAry.Length > 1)
         {
             serverNum               = msgAry[0];
             errorCode               = msgAry[1];

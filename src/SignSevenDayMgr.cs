@@ -142,6 +142,7 @@ public class SignSevenDayMgr
     private void TaskSpecialListFailed(string msg)
     {
         _taskReceStatu1 = false;
+        UIRoot.Instance.Close(UIType.UIcLoading);
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetTaskInfos, TaskSpecialListSuccess, TaskSpecialListFailed);
     }
 
@@ -169,6 +170,7 @@ public class SignSevenDayMgr
     private void TaskStatusFailed(string msg)
     {
         _taskReceStatu2 = false;
+        UIRoot.Instance.Close(UIType.UIcLoading);
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.TaskServer_GetTaskStatusInfos, TaskStatusSuccess, TaskStatusFailed);
     }
 
@@ -183,6 +185,7 @@ public class SignSevenDayMgr
     private void SignInInfoFailed(object msg)
     {
         _taskReceStatu3 = false;
+        UIRoot.Instance.Close(UIType.UIcLoading);
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.SignInServer_RequestSignInNewInfo, SignInInfoSuccess, SignInInfoFailed);
     }
 
@@ -456,10 +459,10 @@ public class SignSevenDayMgr
         DateTime flagDate = TimeUtil.TimeStampToDateTime(FlagTime);
         DateTime nowDate = TimeManager.GetServerTime();
 
-        // Online progress resets when the day of the month differs from the stored day and the
-        // clock has not gone back past the stored stamp. The reset clears time, all five claim
+        // Online progress resets when the date differs from the stored day's and the clock has
+        // not gone back past the stored stamp. The reset clears time, all five claim
         // marks and the tier together.
-        if (nowTime >= FlagTime && nowDate.Day != flagDate.Day)
+        if (nowTime >= FlagTime && nowDate.Date != flagDate.Date)
         {
             RrPlayerPrefs.SetInt(FlagOnLineTimeKey, Convert.ToInt32(TimeManager.GetRequestTime() / 1000d));
             RrPlayerPrefs.SetInt(OnLineTimeKey, 0);

@@ -15,9 +15,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     /// </summary>
     public static T InstanceAwake()
     {
-        // ReferenceEquals skips Unity's overloaded ==, so a destroyed object that is still
-        // assigned counts as set.
-        if(object.ReferenceEquals(Instance,null))
+        // Unity's overloaded == counts a destroyed object that is still assigned as unset.
+        if(Instance == null)
         {
             Instance = FindObjectOfType(typeof(T)) as T;      
         }
@@ -27,7 +26,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
     protected virtual void Awake()
     {
-        if (object.ReferenceEquals(Instance, null))
+        if (Instance == null)
         {
             Instance = this as T;
         }

@@ -18,8 +18,9 @@ public class NetTests : GameTest
         NetManager.Instance.OnHttpReceive(id + ";0;{\"coin\":5}");
         NetManager.Instance.OnHttpReceive(id + ";3;{\"msg\":\"no\"}");
         NetManager.Instance.OnHttpReceive((int)SendMessageType.TaskServer_GetRewardMore + ";0;{}");
+        NetManager.Instance.OnHttpReceive(id + ";0;{\"echo\":\"" + id + ";0;\"}");
 
-        Assert.Equal(new[] { "ok {\"coin\":5}", "error {\"msg\":\"no\"}" }, m_Got);
+        Assert.Equal(new[] { "ok {\"coin\":5}", "error {\"msg\":\"no\"}", "ok {\"echo\":\"" + id + ";0;\"}" }, m_Got);
     }
 
     [Fact]
@@ -41,8 +42,10 @@ public class NetTests : GameTest
         NetManager.Instance.AddOneReceiveCallBack(SendMessageType.TaskServer_GetRandomCoin, s => m_Got.Add(s), s => m_Got.Add(s));
 
         string errors = ErrorsOf(() => NetManager.Instance.OnHttpReceive("20_07;0;{}"));
+        string noId = ErrorsOf(() => NetManager.Instance.OnHttpReceive("<html>502</html>"));
 
         Assert.Contains("20_07", errors);
+        Assert.Contains("协议错误", noId);
         Assert.Empty(m_Got);
     }
 

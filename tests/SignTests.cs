@@ -51,6 +51,31 @@ public class SignInTests : GameTest
         Assert.Contains("SignInServer_GetReSignReward(1720, 2)", TinySDKMgr.Requests.ConvertAll(r => r.ToString()));
         Assert.True(screen.Days[1].Already.activeSelf);
         Assert.False(screen.Days[1].Group3.activeSelf);
+
+        // The re-sign's handler is done: a later claim refreshes nothing.
+        int refreshes = RequestNames().Count(n => n == "TaskServer_GetTaskInfos");
+        SignSevenDayMgr.Instance.GetTaskReward();
+        Assert.Equal(refreshes, RequestNames().Count(n => n == "TaskServer_GetTaskInfos"));
+    }
+
+    [Fact]
+    public void FailedRepliesCloseTheLoadingScreenAndLeaveNoClaimHandlerBehind()
+    {
+        ServeSignIn("{\"1\":2,\"2\":100}");
+        TinySDKMgr.SetReply("TaskServer_GetTaskStatusInfos", "{}", "1");
+        SignSevenDayMgr.Instance.GetSpecialTaskList();
+        Assert.Null(OpenScreen<UIScreen>(UIType.UIcLoading));
+        Assert.Null(OpenScreen<UISignSeven>(UIType.UISignSeven));
+
+        TinySDKMgr.SetReply("SignInServer_GetSignNewReward", "{}", "1");
+        TinySDKMgr.SetReply("SignInServer_GetReSignReward", "{}", "1");
+        SignSevenDayMgr.Instance.GetRedTask("2");
+        SignSevenDayMgr.Instance.GetReSignReward("2");
+        TinySDKMgr.SetReply("SignInServer_GetSignNewReward", "{}");
+        UISignSeven.currentDay = "1";
+        int refreshes = RequestNames().Count(n => n == "TaskServer_GetTaskInfos");
+        SignSevenDayMgr.Instance.GetTaskReward();
+        Assert.Equal(refreshes, RequestNames().Count(n => n == "TaskServer_GetTaskInfos"));
     }
 
     [Fact]
@@ -301,6 +326,8 @@ public class LocalizationTests : GameTest
         label.KeyString = "Sign";
         labelObject.SetActive(true);
         Assert.Equal("签到", label.text);
+        label.text = "签到 7";
+        Assert.Equal("签到 7", label.text);
 
         GameObject dynamicObject = Inactive("Dynamic");
         LocalizationText dynamicText = dynamicObject.AddComponent<LocalizationText>();

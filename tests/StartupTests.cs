@@ -80,6 +80,17 @@ public class StartupTests : GameTest
         Assert.False(second.gameObject);
         Assert.Same(first, Singleton<SoundManager>.Instance);
         Assert.Same(first, Singleton<SoundManager>.InstanceAwake());
+
+        // A persistent one, once destroyed, gives way to its next copy.
+        UnityEngine.Object.Destroy(first.gameObject);
+        GameObject kept = Inactive("Kept");
+        SoundManager persistent = kept.AddComponent<SoundManager>();
+        typeof(Singleton<SoundManager>).GetField("_IsPersistent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(persistent, true);
+        kept.SetActive(true);
+        UnityEngine.Object.Destroy(kept);
+        SoundManager next = new GameObject("C").AddComponent<SoundManager>();
+        Assert.True(next.gameObject);
+        Assert.Same(next, Singleton<SoundManager>.Instance);
     }
 
     [Theory]

@@ -140,14 +140,16 @@ namespace GameFramework
 
             if (msource != null)
             {
+                // A clip that fails to load reaches the callback as null.
+                AudioClip clip = null;
                 try
                 {
-                    AudioClip clip = msource.GetAudioClip(true, true);
-                    if (clip != null && call!=null && call != null)
-                        call(path, clip);
+                    clip = msource.GetAudioClip(true, true);
                 }
                 catch
                 { }
+                if (call != null)
+                    call(path, clip);
             }
             else
             {
@@ -211,7 +213,7 @@ namespace GameFramework
                         List<SpriteAtlasData> atlasDataList = new List<SpriteAtlasData>(m_AtlasDic.Values);
                         atlasDataList.Sort((SpriteAtlasData a, SpriteAtlasData b) =>
                         {
-                            return a.LastTime > b.LastTime ? 1 : -1;
+                            return a.LastTime.CompareTo(b.LastTime);
                         });
                         for (int i = 0; i < (atlasDataList.Count - atlasMaxCount); i++)
                         {
