@@ -17,8 +17,8 @@ public class RedPointItem : MonoBehaviour
     void Start()
     {
         mRedobj = transform.Find("RedPoint").gameObject;
-        RedPointSystem.mInstacne.SetRedPointNodeCallBack(RedPointSystem.mInstacne.GetRedPointConstByIndex(mRedCurrentType), RedPointCallBack);
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(mRedCurrentType);
+        RedPointSystem.mInstance.SetRedPointNodeCallBack(RedPointSystem.mInstance.GetRedPointConstByIndex(mRedCurrentType), RedPointCallBack);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(mRedCurrentType);
     }
    
 

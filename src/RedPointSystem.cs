@@ -17,7 +17,7 @@ public class RedPointSystem  {
     {
 
     }
-    public static RedPointSystem mInstacne
+    public static RedPointSystem mInstance
     {
         get
         {
@@ -44,7 +44,7 @@ public class RedPointSystem  {
         //初始化子节点
         foreach (string strNode in lstRedPointTreeList)
         {
-            RedPointNode mCutNode = mRootNode;
+            RedPointNode mCurNode = mRootNode;
             string[] strs = strNode.Split('.');
             // Paths whose first segment is not "Main" are logged and skipped. "Main" alone adds no
             // child.
@@ -54,15 +54,15 @@ public class RedPointSystem  {
                 {
                     for (int i = 1; i < strs.Length; i++)
                     {
-                        if (!mCutNode.dicChilds.ContainsKey(strs[i]))
+                        if (!mCurNode.dicChilds.ContainsKey(strs[i]))
                         {
-                            mCutNode.dicChilds.Add(strs[i], new RedPointNode());
+                            mCurNode.dicChilds.Add(strs[i], new RedPointNode());
                         }
                         // Every segment gets a node, so "Main.A.B" puts A under the root and B
                         // under A.
-                        mCutNode.dicChilds[strs[i]].nodeName = strs[i];
-                        mCutNode.dicChilds[strs[i]].parent = mCutNode;//设置子节点的父节点
-                        mCutNode = mCutNode.dicChilds[strs[i]];
+                        mCurNode.dicChilds[strs[i]].nodeName = strs[i];
+                        mCurNode.dicChilds[strs[i]].parent = mCurNode;//设置子节点的父节点
+                        mCurNode = mCurNode.dicChilds[strs[i]];
                     }
                 }
             }
@@ -115,7 +115,7 @@ public class RedPointSystem  {
         string[] strs = strNode.Split('.');
         // The root alone does nothing. An unknown child logs an error and stops without changing
         // any count.
-        if (strs.Length == 1 && !strs[0].Equals("Main"))
+        if (strs.Length == 1 && !strs[0].Equals(RedPointConst.main))
         {
             Debug.LogError("Get Wrong Root Node! " + strs[0]);
             return;

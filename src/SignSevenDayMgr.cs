@@ -201,7 +201,7 @@ public class SignSevenDayMgr
             _taskReceStatu2 = false;
             _taskReceStatu3 = false;
 
-            RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Sign);
+            RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Sign);
 
             // A refresh only re-initialises a sign-in screen that is already open and never
             // auto-signs. A normal load either plays the sign-in ad or opens the screen.
@@ -307,7 +307,7 @@ public class SignSevenDayMgr
         MsgDispatcher.AddEventListener("AdsRewardComponet", RefreshAdsReward);
         TinySDKMgr.RewardShow(AdsDefine.SignSeven, "SignSeven", IAdsPoolTypes.Other);
         NetManager.Instance.RequestServer.JustUpdateSignCoin();
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Sign);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Sign);
     }
 
     public void GetTaskReward()
@@ -331,7 +331,7 @@ public class SignSevenDayMgr
 
         NetManager.Instance.RequestServer.JustUpdateSignCoin();
 
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Sign);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Sign);
     }
 
     private void TaskRewardFailed(string msg)
@@ -440,7 +440,7 @@ public class SignSevenDayMgr
 
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.SignInServer_RequestSignInNewInfo, SignInInfoSuccess2, SignInInfoFailed2);
 
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Sign);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Sign);
     }
 
     private void JustRequestRedPoint()
@@ -580,7 +580,7 @@ public class SignSevenDayMgr
         if (GetLevel() > BonusLevel)
         {
             BonusLevel = GetLevel();
-            RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Sign);
+            RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Sign);
 
             MsgDispatcher.SendMessage("UpdateLine", BonusLevel);
         }

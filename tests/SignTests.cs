@@ -175,7 +175,7 @@ public class OnlineRewardTests : GameTest
         int line = 0;
         int signDot = 0;
         MsgDispatcher.AddEventListener("UpdateLine", args => line = (int)args[0]);
-        RedPointSystem.mInstacne.SetRedPointNodeCallBack(RedPointConst.sign, node => signDot = node.pointNum);
+        RedPointSystem.mInstance.SetRedPointNodeCallBack(RedPointConst.sign, node => signDot = node.pointNum);
         BuildSceneDev();
         UISignSeven screen = UIRoot.Instance.Open(UIType.UISignSeven) as UISignSeven;
         screen.OnRefreshLine();
@@ -287,10 +287,10 @@ public class RedPointTests : GameTest
 
         RrPlayerPrefs.SetInt("IGameLuckyFree", new DateTime(1970, 1, 1).AddMilliseconds(TimeManager.GetNowTime()).Day);
         RrPlayerPrefs.SetInt("IGameTurnNumber", 9);
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Lottery);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Lottery);
         Assert.True(dot.activeSelf);
         RrPlayerPrefs.SetInt("IGameTurnNumber", 10);
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.Lottery);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.Lottery);
         Assert.False(dot.activeSelf);
     }
 
@@ -298,17 +298,17 @@ public class RedPointTests : GameTest
     public void ADotsCountAddsUpInItsParentAndAWrongPathChangesNothing()
     {
         RedPointNode combine = null;
-        RedPointSystem.mInstacne.SetRedPointNodeCallBack(RedPointConst.CombineNewDog, node => combine = node);
+        RedPointSystem.mInstance.SetRedPointNodeCallBack(RedPointConst.CombineNewDog, node => combine = node);
         RrPlayerPrefs.SetInt(GameTaskMgr.NewDogKey, 1);
-        RedPointSystem.mInstacne.UpdateRedPointByRedType(RedPointType.CombineNewDog);
-        RedPointSystem.mInstacne.SetInvoke(RedPointConst.lottery, 2);
+        RedPointSystem.mInstance.UpdateRedPointByRedType(RedPointType.CombineNewDog);
+        RedPointSystem.mInstance.SetInvoke(RedPointConst.lottery, 2);
         Assert.Equal(1, combine.pointNum);
         Assert.Equal(3, combine.parent.pointNum);
 
         string errors = ErrorsOf(() =>
         {
-            RedPointSystem.mInstacne.SetInvoke("Main.Shop", 5);
-            RedPointSystem.mInstacne.SetRedPointNodeCallBack("Shop", node => combine = null);
+            RedPointSystem.mInstance.SetInvoke("Main.Shop", 5);
+            RedPointSystem.mInstance.SetRedPointNodeCallBack("Shop", node => combine = null);
         });
         Assert.Contains("Shop", errors);
         Assert.Contains("Get Wrong Root Node!", errors);
