@@ -22,7 +22,7 @@ public class Main : MonoBehaviour
     /// <summary>
     /// 0等待 1，2 找到的时间，3开始执行请求 4获取时间失败
     /// </summary>
-    private int IsTimeBcak = 0;
+    private int m_TimeState = 0;
 
     private void Awake()
     {
@@ -172,30 +172,30 @@ public class Main : MonoBehaviour
     /// </summary>
     void  RequestTime()
     {
-      if(IsTimeBcak==1&& IsTimeBcak == 2)
+      if(m_TimeState==1&& m_TimeState == 2)
         {
             return;
         }
-      if(IsTimeBcak==4)
+      if(m_TimeState==4)
         {
             GetTimeFailed(null);
             return;
         }
         // Marks the retry and schedules the final check, then falls through to send the request
         // again.
-        if(IsTimeBcak==3)
+        if(m_TimeState==3)
         {
-            IsTimeBcak = 4;
+            m_TimeState = 4;
             Invoke("RequestTime", 2);
         }
-        if (IsTimeBcak == 1 || IsTimeBcak == 2)
+        if (m_TimeState == 1 || m_TimeState == 2)
         {
             return;
         }
         
-        if(IsTimeBcak!=4)
+        if(m_TimeState!=4)
         {
-            IsTimeBcak = 3;
+            m_TimeState = 3;
         }
         
         // Removed before being added, so repeated calls do not stack duplicate handlers.
@@ -209,11 +209,11 @@ public class Main : MonoBehaviour
     {
         // Ignores a reply that arrives after the fallback, or a second reply, so the scene is
         // requested only once.
-        if (IsTimeBcak == 1 || IsTimeBcak == 2)
+        if (m_TimeState == 1 || m_TimeState == 2)
         {
             return;
         }
-        IsTimeBcak =1;
+        m_TimeState =1;
         SuccessResultInfo result = Json.ToObject<SuccessResultInfo>(info);
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.UserServer_ServerNowTimestamp, GetTimeSuccess, GetTimeFailed);
         double nowTime = 0;
@@ -221,22 +221,21 @@ public class Main : MonoBehaviour
         // If parsing fails the value stays 0.
         double.TryParse(result.data, out nowTime);
         nowTime *= 1000;
-        DateTime dateTime = new DateTime(1970, 1, 1).AddMilliseconds(nowTime);
         TimeManager.SetRequestTime(nowTime);
         LoadScene();
     }
     private void GetTimeFailed(string info)
     {
 
-        if (IsTimeBcak == 1 || IsTimeBcak == 2)
+        if (m_TimeState == 1 || m_TimeState == 2)
         {
             return;
         }
-        IsTimeBcak = 2;
+        m_TimeState = 2;
         NetManager.Instance.RemoveOneReceiveCallBack(SendMessageType.UserServer_ServerNowTimestamp, GetTimeSuccess, GetTimeFailed);
         // 服务器异常获取本地时间
         double nowTime = TimeManager.GetNowTime();
-        GameFramework.TimeManager.SetRequestTime(nowTime);
+        TimeManager.SetRequestTime(nowTime);
         LoadScene();
     }
 
@@ -259,7 +258,7 @@ public class Main : MonoBehaviour
         // An id of 0 means no countdown is running.
         if (m_TimeId != 0)
         {
-            GameFramework.TimeManager.RemoveTime(m_TimeId);
+            TimeManager.RemoveTime(m_TimeId);
         }
         m_TimeId = 0;
     }
