@@ -62,7 +62,7 @@ public class SignSevenDayMgr
     public string AlreadyBonusDicKey = "AlreadyBonusDic";
 
     public float OnLineTime;
-    private float _invater = 10f;
+    private float _saveInterval = 10f;
 
     private bool _isInit = false;
 
@@ -588,7 +588,7 @@ public class SignSevenDayMgr
         _tempTime += deltaTime;
         // Online time is saved every 10 s, so up to 10 s can be lost if OnDestory does not run.
         // The saved value is rounded to whole seconds.
-        if (_tempTime >= _invater)
+        if (_tempTime >= _saveInterval)
         {
             RrPlayerPrefs.SetInt(OnLineTimeKey, Convert.ToInt32(OnLineTime));
             _tempTime = 0f;
