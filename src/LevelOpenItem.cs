@@ -9,7 +9,7 @@ using System.Collections;
 /// </summary>
 public class LevelOpenItem : MonoBehaviour
 {
-    private bool IsShowShui = false;
+    private bool IsShowHui = false;
     private GameObject mHuiObj;
     public LevelOpenType mLevelOpen;
     private GameObject mUILvUnLockItem;
@@ -30,24 +30,24 @@ public class LevelOpenItem : MonoBehaviour
     {
         // When IsSwitchUpLoad() is true the grey overlay is always hidden, whatever the caller
         // passes.
-        IsShowShui = IsShow;
+        IsShowHui = IsShow;
         if (AssetFrame.FileHelper.Instance.IsSwitchUpLoad())
         {
-            IsShowShui = false;
+            IsShowHui = false;
         }
-        if (IsShowShui)
+        if (IsShowHui)
         {
-            mHuiObj.gameObject.SetActive(true);
+            mHuiObj.SetActive(true);
         }
         else
         {
-            mHuiObj.gameObject.SetActive(false);
+            mHuiObj.SetActive(false);
         }
 
     }
     public bool GetIsShowHui()
     {
-        return IsShowShui;
+        return IsShowHui;
     }
     /// <summary>
     /// Unlock animation: the item appears at 1.5x scale, then after the 0.3 s wait shrinks and
@@ -79,7 +79,7 @@ public class LevelOpenItem : MonoBehaviour
     /// </summary>
     private void ClickIconBtnClick()
     {
-        if(IsShowShui)
+        if(IsShowHui)
         {
             SetHuiShowBtnOnclick();
         }
