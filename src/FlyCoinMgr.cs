@@ -250,7 +250,7 @@ public class FlyCoinMgr
 
         if (IsShowBird())
         {
-            GameFramework.MsgDispatcher.SendMessage("ShowBird");
+            MsgDispatcher.SendMessage("ShowBird");
             RrPlayerPrefs.SetInt(limitNumBirdKey,RrPlayerPrefs.GetInt(limitNumBirdKey,0)+1);
             // Blocks another bird until DisenableBird clears this flag.
             isHasBird = true;

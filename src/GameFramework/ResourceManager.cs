@@ -73,8 +73,7 @@ namespace GameFramework
             // A null or empty path returns null without loading anything.
             if (path != null && path != string.Empty)
             {
-                Sprite mSprite = AssetFrame.ResManager.Instance.LoadAsset(path);
-                return mSprite;
+                return AssetFrame.ResManager.Instance.LoadAsset(path);
             }
             return null;
         }
@@ -87,8 +86,7 @@ namespace GameFramework
         {
             if (path != null && path != string.Empty)
             {
-                Sprite[] reArr = AssetFrame.ResManager.Instance.LoadAllAsset(path);
-                return reArr;
+                return AssetFrame.ResManager.Instance.LoadAllAsset(path);
             }
             return null;
         }
@@ -133,8 +131,6 @@ namespace GameFramework
         /// <returns></returns>
         public IEnumerator WWWLoadAudioClip(string path, Action<string, AudioClip> call)
         {
-            string mPath = string.Empty; 
-            string realPath = path.ToLower();
             WWW msource = new WWW(path);
             yield return msource;
 
@@ -171,7 +167,7 @@ namespace GameFramework
             // Cache entries are removed first, so GC and UnloadUnusedAssets no longer find them
             // referenced from here.
             UnloadSpriteAtlas();
-            System.GC.Collect();
+            GC.Collect();
             Resources.UnloadUnusedAssets();
         }
 
