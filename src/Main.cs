@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 using HttpsServer.ServerData;
-using System;
 using GameFramework;
 using System.Collections.Generic;
 using AzhaoJson;
