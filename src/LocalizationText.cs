@@ -7,6 +7,7 @@ public class LocalizationText : Text
 {
     public string KeyString;
     public bool IsOpenLocalize = true;
+    private string m_Translation;
 
     /// <summary>
     /// Translates only in play mode, so text typed in the editor stays as typed.
@@ -26,9 +27,13 @@ public class LocalizationText : Text
         base.OnEnable();
 
         // Subscribing here and unsubscribing in OnDisable means only enabled labels follow a
-        // language switch.
+        // language switch; a label that was hidden during one takes the new translation now.
         if (IsOpenLocalize)
+        {
             LocalizationManager.OnLocalize += OnLocalize;
+            if (Application.isPlaying && Localization.Get(KeyString) != m_Translation)
+                OnLocalize();
+        }
     }
 
     protected override void OnDisable()
@@ -44,6 +49,7 @@ public class LocalizationText : Text
         if (IsOpenLocalize)
         {
             string str = Localization.Get(KeyString);
+            m_Translation = str;
             // An empty translation leaves the current text in place.
             if (!string.IsNullOrEmpty(str))
             {

@@ -341,9 +341,22 @@ public class LocalizationTests : GameTest
         Step(0.1f);
         Assert.Equal("金币：123456", dynamicText.text);
 
+        GameObject hiddenObject = Inactive("Hidden");
+        LocalizationText hidden = hiddenObject.AddComponent<LocalizationText>();
+        hidden.KeyString = "OnLineReward";
+        hiddenObject.SetActive(true);
+        Assert.Equal("在线奖励", hidden.text);
+        hiddenObject.SetActive(false);
+
         new GameObject("Switch").AddComponent<UGUITest>().ChangeEN();
         Assert.Equal("Sign in", label.text);
         Assert.Equal("Coins: 123456", dynamicText.text);
+        hiddenObject.SetActive(true);
+        Assert.Equal("Online reward", hidden.text);
+        label.gameObject.SetActive(false);
+        label.text = "Sign in 7";
+        label.gameObject.SetActive(true);
+        Assert.Equal("Sign in 7", label.text);
 
         LocalizationManager.InitValue(label);
         Assert.Equal(0x32 / 255f, label.color.r);
